@@ -37,7 +37,6 @@ public partial class FrmTreeView : System.Web.UI.Page
     {
         if (arrTreeView.Count > 0)
         {
-            int k = arrTreeView.Count;
             for (int i = 0; i < arrTreeView.Count; i++)
             {
                 TreeView trv1 = (TreeView)arrTreeView[i];
@@ -300,7 +299,6 @@ public partial class FrmTreeView : System.Web.UI.Page
         arrList.AddRange(arrTreeView.ToArray());
         if (arrList.Count > 0)
         {
-            int k = arrList.Count;
             for (int i = 0; i < arrList.Count; i++)
             {
                 TreeView trv1 = (TreeView)arrList[i];
