@@ -254,7 +254,7 @@ public partial class FrmTreeView : System.Web.UI.Page
 
                         if (cnt != 0)
                         {
-                            if (cnt.ToString() == "1")
+                            if (cnt == 1)
                             {
                                 txt.Enabled = false;
                                 txt.Text = "1";
